@@ -99,7 +99,7 @@ public static class GameUtil{
 		foreach(string s in names)  sndList[s] = Resources.Load<AudioClip>(s);
 	}
 	public static void playBGM(string name){
-		if(bgm.isPlaying && bgm.loop && bgm.clip == sndList[name])  return;//再生中
+		if(bgm.isPlaying && bgm.clip == sndList[name])  return;//再生中
 		bgm.clip = sndList[name];
 		bgm.loop = true;
 		bgm.Play();
