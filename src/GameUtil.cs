@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -35,6 +34,7 @@ public static class GameUtil{
 	}
 	public static void setRecord(int i, int v){
 		PlayerPrefs.SetInt("rec" + i, v);
+		PlayerPrefs.Save();//すぐに保存
 	}
 	public static void swichFlgRecord(int i){
 		setRecord(i, getRecord(i) == 0 ? 1 : 0);

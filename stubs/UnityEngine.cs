@@ -59,20 +59,21 @@ namespace UnityEngine{
 	public static class Screen{
 		public static int width, height, sleepTimeout;
 	}
-	// Ints kept in a file in the working directory, read and written at each call.
+	// Ints kept in a file in the working directory: read at the first call, written by Save.
 	public static class PlayerPrefs{
 		private const string FILE = "PlayerPrefs.txt";
+		private static Dictionary<string, int> prefs;
 		private static Dictionary<string, int> load(){
-			if(!File.Exists(FILE))  return new Dictionary<string, int>();
-			return File.ReadAllLines(FILE).Select(l => l.Split('=')).ToDictionary(p => p[0], p => int.Parse(p[1]));
+			if(prefs == null)  prefs = File.Exists(FILE) ? File.ReadAllLines(FILE).Select(l => l.Split('=')).ToDictionary(p => p[0], p => int.Parse(p[1])) : new Dictionary<string, int>();
+			return prefs;
 		}
 		public static int GetInt(string key, int defaultValue){ return load().TryGetValue(key, out int v) ? v : defaultValue; }
-		public static void SetInt(string key, int value){
-			Dictionary<string, int> d = load();
-			d[key] = value;
-			File.WriteAllLines(FILE, d.Select(p => p.Key + "=" + p.Value));
+		public static void SetInt(string key, int value){ load()[key] = value; }
+		public static void Save(){ File.WriteAllLines(FILE, load().Select(p => p.Key + "=" + p.Value)); }
+		public static void DeleteAll(){
+			prefs = null;
+			File.Delete(FILE);
 		}
-		public static void DeleteAll(){ File.Delete(FILE); }
 	}
 	// Mouse button 0 and its position in pixels, origin at the bottom left, as the host gave them.
 	public static class Input{
