@@ -125,7 +125,7 @@ public class p_main : MonoBehaviour{
 	 ********************************/
 	private void Awake(){
 	    GoogleAdScript.isRequestBanner = true;
-	    Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;//スリープ無効
+	    Screen.sleepTimeout = SleepTimeout.NeverSleep;//スリープ無効
 		GameUtil.initSND(def.SNDLIST_ALL);//効果音のロード
 		
 		//レコードの初期化
@@ -1163,7 +1163,7 @@ public class p_main : MonoBehaviour{
 	    private void setSprite(){
 	        if(m_spr == null){
 				m_spr= new GameSprite[1+3];
-				int gr = (int)m_state + 1;
+				int gr = m_state + 1;
 				m_spr[0] = new GameSprite("d0_sgn_selplate" + gr, "Char", new  Vector3(m_pos.x, m_pos.y, 0), null);
 				int num = m_stg;
 				for(int i = 0; i < 3; i++){//桁数分回す
@@ -1319,7 +1319,7 @@ public class p_main : MonoBehaviour{
 	    }
 	    public Cat(int typ, float x, float y, int color){
 	    	m_typ = typ;
-	    	m_anm = (int)0;
+	    	m_anm = 0;
 			m_pos.x = x;
 			m_pos.y = y;
 			m_color = color;
@@ -1416,7 +1416,7 @@ public class p_main : MonoBehaviour{
 		GameUtil.playSE("se_switch_on");
         m_isOpen = true;
         // An open gate clears its maze cell, so cats can pass.
-        maze[m_gateX, m_gateY] = (int)0;
+        maze[m_gateX, m_gateY] = 0;
         m_spr[1].setAlpha(0);
     }
     public void close(){
@@ -1427,7 +1427,7 @@ public class p_main : MonoBehaviour{
         m_isOpen = false;
         // Closing writes the switch type into the gate cell, which is neither 0 nor any cat type,
         // so it blocks every cat.
-        maze[m_gateX, m_gateY] = (int)m_typ;
+        maze[m_gateX, m_gateY] = m_typ;
         m_spr[1].setAlpha(1);
     }
 	}
