@@ -176,19 +176,16 @@ public class p_main : MonoBehaviour{
 		sprLv = GameSprite.DestroyAry(sprLv);
 		lstPoint.Clear();
 		for(int i = 0; i < lstCat.Count; ++i){
-			Cat  cat = lstCat[i];
-	 		cat.DestroyCat();
+	 		lstCat[i].DestroyCat();
 		}
 		lstCat.Clear();
 		for(int i = 0; i < lstSwt.Count; ++i){
-			Swt  swt = lstSwt[i];
-	 		swt.DestroySwt();
+	 		lstSwt[i].DestroySwt();
 		}
 		lstSwt.Clear();
 		
 		for(int i = 0; i < lstPch.Count; ++i){
-			Pch  pch = lstPch[i];
-			pch.DestroyPch();
+			lstPch[i].DestroyPch();
 		}
 		lstPch.Clear();
 		if(sprFill  != null)	sprFill.DestroySprite();
@@ -255,8 +252,7 @@ public class p_main : MonoBehaviour{
 			btnBgnX = GameUtil.touchPos.x;
 			btnOffX += moveX;
 		}else if(GameUtil.isTouchEventCenter(3, x1, y1, x2, y2)){
-			float s = (GameUtil.touchPos.x - GameUtil.touchBgn.x) / (Time.time - lastTouch);//ドラック速度
-			speed = s;
+			speed = (GameUtil.touchPos.x - GameUtil.touchBgn.x) / (Time.time - lastTouch);//ドラック速度
 		}
 		if(speed != 0){//スレイドなう
 			speed = GameUtil.go2zero(speed, 1920 * Time.deltaTime);//移動速度をゼロに向かわせる
@@ -633,8 +629,7 @@ public class p_main : MonoBehaviour{
 			bool b = false;
 			Swt  swt = lstSwt[i];
 			for(int j = 0; j < lstCat.Count; ++j){
-				Cat  cat = lstCat[j];
-				if(swt.m_pos == cat.m_pos)  b = true;
+				if(swt.m_pos == lstCat[j].m_pos)  b = true;
 			}
 			if(b){
 				swt.open();
@@ -857,10 +852,9 @@ public class p_main : MonoBehaviour{
 			if(b == false || @is == false)  continue;
 			int x = (int)btn[i].getPosX();
 			int y = (int)btn[i].getPosY();
-			float t = BTN_DIST;
 			// A tap is taken only if no button is already pending, so two actions can never be
 			// queued.
-			if(useBtn == -1 && GameUtil.isTouchEventDist(3,x,y,t)){
+			if(useBtn == -1 && GameUtil.isTouchEventDist(3,x,y,BTN_DIST)){
 				switch(i){
 					case BTN_MORE :
 						GameUtil.playSE("se_hmmark");
@@ -879,7 +873,7 @@ public class p_main : MonoBehaviour{
 				useBtn = i;
 				return true;
 			}
-			if(GameUtil.isTouchEventDist(2, x,y,t)){//ロウじゃないので
+			if(GameUtil.isTouchEventDist(2, x,y,BTN_DIST)){//ロウじゃないので
 				btn[i].setScale(1.20f);
 			}else{
 				btn[i].setScaleGo2One(Time.deltaTime);
@@ -1114,8 +1108,7 @@ public class p_main : MonoBehaviour{
 			if(dlgBtn[i] == null)  continue;
 			int x = (int)dlgBtn[i].getPosX();
 			int y = (int)dlgBtn[i].getPosY();
-			float t = BTN_DIST;
-			if(useDlgBtn == -1 && GameUtil.isTouchEventDist(3,x,y,t)){
+			if(useDlgBtn == -1 && GameUtil.isTouchEventDist(3,x,y,BTN_DIST)){
 				switch(i){
 					case 0 :
 						GameUtil.playSE("se_cancel");
@@ -1128,7 +1121,7 @@ public class p_main : MonoBehaviour{
 	      		c_updateCnt = 0;
 				return;
 			}
-			if(GameUtil.isTouchEventDist(2, x,y,t)){//ロウじゃないので
+			if(GameUtil.isTouchEventDist(2, x,y,BTN_DIST)){//ロウじゃないので
 				dlgBtn[i].setScale(1.20f);
 			}else{
 				dlgBtn[i].setScaleGo2One(Time.deltaTime);
