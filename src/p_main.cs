@@ -215,7 +215,7 @@ public class p_main : MonoBehaviour{
 		gameScene = GS_SLCT;
 		sprBg = new GameSprite("d0_bg_select", "Back", new Vector3(0, 0, 0), null);//背景
 		sprLv = new GameSprite[2];
-		sprLv[0] = new GameSprite("j_sgn_sel_lv" + (GameUtil.getRecord(10) + 1), "UI", new Vector3(LV_X, 265, 0), null);
+		sprLv[0] = new GameSprite("j_sgn_sel_lv" + (GameUtil.getRecord(10) + 1), "UI", new Vector3(LV_X, LV_Y, 0), null);
 		sprLv[1] = new GameSprite("j_sgn_mazeselect", "UI", new Vector3(LV_X + 250, LV_Y, 0), null);
 		
 		Pch.useBtn = -1;
@@ -271,7 +271,7 @@ public class p_main : MonoBehaviour{
 			float moveX = Time.deltaTime * 960.0f / 2;
 			if(btnOffX > OFFX_START){
 				btnOffX -= moveX;
-				if(btnOffX < 0){
+				if(btnOffX < OFFX_START){
 					btnOffX = OFFX_START;
 				}
 			}
@@ -298,7 +298,7 @@ public class p_main : MonoBehaviour{
 		resetSprite();
 		sprBg = new GameSprite("d0_bg_main", "Back", new Vector3(0, 0, 0), null);//背景
 		sprLv = new GameSprite[LV_NUM + 1];
-		sprLv[0] = new GameSprite("j_sgn_sel_lv" + (GameUtil.getRecord(10)+1), "UI", new Vector3(LV_X, 265, 0), null);
+		sprLv[0] = new GameSprite("j_sgn_sel_lv" + (GameUtil.getRecord(10)+1), "UI", new Vector3(LV_X, LV_Y, 0), null);
 		int num = GameUtil.getRecord(11);
 		const float space = 32;
 		const float left  = 140;
@@ -349,7 +349,7 @@ public class p_main : MonoBehaviour{
 			for(int j = 0; j < WARY_H; ++j){
 				// The outer border starts as solid (1), which is the same value moveWall writes
 				// when it lays a wall.
-				maze[i,j] = (i == 0 || i == WARY_W-1 || j == 0 || j == WARY_H-1)? 1 : 0;
+				maze[i,j] = (i == 0 || i == WARY_W-1 || j == 0 || j == WARY_H-1)? WT_EDGE : WT_NONE;
 				temp[i,j] = WT_NONE;
 			}
 		}
@@ -442,7 +442,7 @@ public class p_main : MonoBehaviour{
 			do{
 				gX = GameUtil.rnd(WALL_W)*2 + 1;
 				gY = GameUtil.rnd(WALL_H)*2 + 1;
-			}while(maze[gX,gY] != 0 || temp[gX,gY] != 0);
+			}while(maze[gX,gY] != WT_NONE || temp[gX,gY] != WT_NONE);
 			float x = WALL_DRAW_X + WALL_SZ * gX;
 			float y = WALL_DRAW_Y + WALL_SZ * gY;
 		  // The cat's type is stored in its cell of maze so that movement can treat its own cell
@@ -457,7 +457,7 @@ public class p_main : MonoBehaviour{
 			do{
 				sX = GameUtil.rnd(WALL_W)*2 + 1;
 				sY = GameUtil.rnd(WALL_H)*2 + 1;
-			}while(maze[sX,sY] != 0 || temp[sX,sY] != 0);
+			}while(maze[sX,sY] != WT_NONE || temp[sX,sY] != WT_NONE);
 			float x2  = WALL_DRAW_X + WALL_SZ * sX;
 			float y2  = WALL_DRAW_Y + WALL_SZ * sY;
 			float z2  = 0;
@@ -479,7 +479,7 @@ public class p_main : MonoBehaviour{
 			do{
 				sX = GameUtil.rnd(WALL_W)*2 + 1;
 				sY = GameUtil.rnd(WALL_H)*2 + 1;
-			}while(maze[sX,sY] != 0 || temp[sX,sY] != 0);
+			}while(maze[sX,sY] != WT_NONE || temp[sX,sY] != WT_NONE);
 			float x = WALL_DRAW_X + WALL_SZ * sX;
 			float y = WALL_DRAW_Y + WALL_SZ * sY;
 			temp[sX,sY] = swtTyp;
@@ -488,15 +488,15 @@ public class p_main : MonoBehaviour{
 			do{
 				// Gate types 3 and 4 are WT_DU and WT_LR; the coordinates pick a wall slot of
 				// matching orientation between two cells.
-				t = 3 + GameUtil.rnd(2);
-				if(t == 3){
+				t = WT_DU + GameUtil.rnd(2);
+				if(t == WT_DU){
 					x1 = GameUtil.rnd(WALL_W-1)*2 + 2;
 					y1 = GameUtil.rnd(WALL_H)*2   + 1;
 				}else{
 					x1 = GameUtil.rnd(WALL_W)*2   + 1;
 					y1 = GameUtil.rnd(WALL_H-1)*2 + 2;
 				}
-			}while(maze[x1,y1] != 0 || temp[x1,y1] != 0 || (GameUtil.dist(sX,x1) + GameUtil.dist(sY,y1)) < 2);
+			}while(maze[x1,y1] != WT_NONE || temp[x1,y1] != WT_NONE || (GameUtil.dist(sX,x1) + GameUtil.dist(sY,y1)) < 2);
 		  //侵入不可の壁にする
 			maze[x1,y1] = t;//壁
 		  lstSwt.Add(new Swt(swtTyp, x, y, t, x1, y1, color));
@@ -678,9 +678,9 @@ public class p_main : MonoBehaviour{
 			if(py + dy < 0 || WARY_H <= py + dy)  continue;
 			// A step is taken only if the cell two steps away is still open, so walls never close
 			// a loop and the maze stays connected.
-			if(maze[px + dx*2, py + dy*2] == 1)  continue;
-			maze[px + dx, py + dy]  = 1;
-			maze[px + dx*2, py + dy*2] = 1;
+			if(maze[px + dx*2, py + dy*2] == WT_EDGE)  continue;
+			maze[px + dx, py + dy]  = WT_EDGE;
+			maze[px + dx*2, py + dy*2] = WT_EDGE;
 			moveWall(px + dx*2, py + dy*2);
 		}
 		// When the current wall run is blocked, growth carries on from the next shuffled border
@@ -713,7 +713,7 @@ public class p_main : MonoBehaviour{
 		}
 		// The target must be empty or already hold this cat; walls, closed gates and other cats
 		// stop it.
-		if(maze[getMazeX(go2.x),getMazeY(go2.y)] == 0 || maze[getMazeX(go2.x),getMazeY(go2.y)] == typ){
+		if(maze[getMazeX(go2.x),getMazeY(go2.y)] == WT_NONE || maze[getMazeX(go2.x),getMazeY(go2.y)] == typ){
 			// The cat's cell marker moves only when the target lands on a cell index (both odd),
 			// never on wall slots.
 			if(getMazeX(go2.x) % 2 == 1 && getMazeY(go2.y) % 2 == 1){//中央成分のみ判定する処理とか
@@ -730,7 +730,7 @@ public class p_main : MonoBehaviour{
 		}else if(go2.x > pos.x){
 			if(go2.x > pos.x + MOVE_SPEED)  go2.x = pos.x + MOVE_SPEED;
 		}
-		if(maze[getMazeX(go2.x),getMazeY(go2.y)] == 0 || maze[getMazeX(go2.x),getMazeY(go2.y)] == typ){
+		if(maze[getMazeX(go2.x),getMazeY(go2.y)] == WT_NONE || maze[getMazeX(go2.x),getMazeY(go2.y)] == typ){
 			if(getMazeX(go2.x) % 2 == 1 && getMazeY(go2.y) % 2 == 1){//中央成分のみ判定する処理とか
 				moveCapPos(typ, getMazeX(go2.x), getMazeY(go2.y));
 			}
@@ -827,7 +827,7 @@ public class p_main : MonoBehaviour{
           break;
 				case BTN_DSIN :
 				  GameUtil.swichFlgRecord(3);
-				  btn[2].setSprite(TBL_BTNNAME[2]);
+				  btn[BTN_DSIN].setSprite(TBL_BTNNAME[BTN_DSIN]);
 				  sprBg.setSprite("d0_bg_title");
 					break;
 				case BTN_PLAY :init_slct();
@@ -998,7 +998,7 @@ public class p_main : MonoBehaviour{
 	
 	private static string[,] TBL_ASK_BTN_NAME = {{"btn_yes", "btn_yes_b"}, {"btn_no", "btn_no_b"}};
 	private static string[]  TBL_ASK_MSG = {"j_ask_pzlstart", "j_ask_endplay"};
-	private static float[,]  TBL_HELP_BTN_POS = {{btnX, 265}, {btnX, 165}};
+	private static float[,]  TBL_HELP_BTN_POS = {{btnX, btnY}, {btnX, 165}};
 	private static string[]  TBL_HELP_BTN_NAME = {"j_btn_back", "j_btn_next"};
 	private void init_ask(int typ){
 		askTyp = typ;
@@ -1276,13 +1276,13 @@ public class p_main : MonoBehaviour{
 			float z = -2;
 			if(m_spr == null){
 				m_spr = new GameSprite[3];
-				m_spr[0] = new GameSprite(getSprName(m_typ, 0), "Char", new Vector3(x, y, z - 1), null);//顔
-				m_spr[1] = new GameSprite(getSprName(m_typ, 1), "Char", new Vector3(x, y, z), null);//体
+				m_spr[0] = new GameSprite(getSprName(m_typ, CP_FACE), "Char", new Vector3(x, y, z - 1), null);//顔
+				m_spr[1] = new GameSprite(getSprName(m_typ, CP_BODY), "Char", new Vector3(x, y, z), null);//体
 		    }
 			// When the cat is resting at its target it shows the sitting sprite, and the goal
 			// check runs once after each drop.
-			if(m_state == 0 && m_pos == m_go2){
-				m_spr[0].setSprite(getSprName(m_typ, 2));
+			if(m_state == CS_FREE && m_pos == m_go2){
+				m_spr[0].setSprite(getSprName(m_typ, CP_SET));
 				m_spr[0].setPosXY(m_pos.x, m_pos.y+8);
 				m_spr[1].setActive(false);
 				if(m_chkGoal && isOntherGoal(m_typ, m_pos.x, m_pos.y)){
@@ -1293,8 +1293,8 @@ public class p_main : MonoBehaviour{
 					GameUtil.playSE("se_correct");
 				}
 			}else{
-				m_spr[0].setSprite(getSprName(m_typ, 0));
-				m_spr[1].setSprite(getSprName(m_typ, 1));
+				m_spr[0].setSprite(getSprName(m_typ, CP_FACE));
+				m_spr[1].setSprite(getSprName(m_typ, CP_BODY));
 				m_spr[0].setPosXY(m_pos.x, m_pos.y);
 				m_spr[1].setPosXY(m_pos.x, m_pos.y - 10 * m_scale);
 				m_spr[1].setActive(true);
@@ -1409,7 +1409,7 @@ public class p_main : MonoBehaviour{
 		GameUtil.playSE("se_switch_on");
         m_isOpen = true;
         // An open gate clears its maze cell, so cats can pass.
-        maze[m_gateX, m_gateY] = 0;
+        maze[m_gateX, m_gateY] = WT_NONE;
         m_spr[1].setAlpha(0);
     }
     public void close(){
