@@ -237,21 +237,21 @@ public class p_main : MonoBehaviour{
 			return;
 		}
 		
-	    int x1 = 0;
-	    int y1 = 0;
-	    int x2 = 1920;
-	    int y2 = 640;
-		if(GameUtil.isTouchEventCenter(1, x1, y1, x2, y2)){
+	    int x = 0;
+	    int y = 0;
+	    int w = 1920;
+	    int h = 640;
+		if(GameUtil.isTouchEventCenter(1, x, y, w, h)){
 			if(lastTouch + 0.5f < Time.time) speed = 0; //0.5秒たったらとまってる事にする
 			lastTouch = Time.time;
 			btnBgnX = GameUtil.touchBgn.x;
 		}
-		if(GameUtil.isTouchEventCenter(2, x1, y1, x2, y2)){
+		if(GameUtil.isTouchEventCenter(2, x, y, w, h)){
 			speed = 0;
 			moveX = GameUtil.touchPos.x - btnBgnX;
 			btnBgnX = GameUtil.touchPos.x;
 			btnOffX += moveX;
-		}else if(GameUtil.isTouchEventCenter(3, x1, y1, x2, y2)){
+		}else if(GameUtil.isTouchEventCenter(3, x, y, w, h)){
 			speed = (GameUtil.touchPos.x - GameUtil.touchBgn.x) / (Time.time - lastTouch);//ドラック速度
 		}
 		if(speed != 0){//スレイドなう
